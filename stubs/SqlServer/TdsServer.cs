@@ -120,9 +120,9 @@ namespace SqlServerStandIn
                         WriteMessage(lStream, laReply);
                     }
                 }
-                catch (IOException)
+                catch (Exception)
                 {
-                    // the client went away
+                    // the client went away, or sent what this stand-in does not read: drop the connection
                 }
             }
         }
