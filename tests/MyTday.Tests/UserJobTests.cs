@@ -23,10 +23,12 @@ namespace MyTday.Tests
         public void SignUpRulesForEmailsAndUnverifiedNumbers()
         {
             string lEmail = "taken" + NewPhone() + "@example.com";
-            NewUser(lEmail);
+            string lTakenPhone = NewPhone();
+            NewUser(lEmail, "Asha", lTakenPhone);
             string lTaken = SignUp(NewPhone(), lEmail);
             Assert.Equal("0", Value(lTaken, "success"));
             Assert.Equal("Email is already exists", Value(lTaken, "data"));
+            Assert.Equal("", Value(SignUp(lTakenPhone, lEmail), "HashKey"));
 
             string lPhone = NewPhone();
             int lUserId = int.Parse(Value(SignUp(lPhone, ""), "data"));
@@ -34,6 +36,7 @@ namespace MyTday.Tests
             string lAgain = SignUp(lPhone, lNewEmail);
             Assert.Equal("1", Value(lAgain, "success"));
             Assert.Equal(lUserId.ToString(), Value(lAgain, "data"));
+            Assert.Equal("", Value(lAgain, "HashKey"));
             string lLog = File.ReadAllText(MailLog);
             Assert.Contains("To: " + lNewEmail, lLog);
             Assert.Contains("Your MyTday authentication code is " + StoredOTP(lUserId), lLog);

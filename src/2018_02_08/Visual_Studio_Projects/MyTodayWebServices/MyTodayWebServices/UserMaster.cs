@@ -143,7 +143,7 @@ namespace UserMaster
                                 Dictionary<String, String> result = new Dictionary<string, string>();
                                 result.Add("success", "0");
                                 result.Add("data", "Email is already exists");
-                                result.Add("HashKey", Convert.ToString(pHashKey));
+                                result.Add("HashKey", "");
                                 result.Add("EventFlag", Convert.ToString("0"));
                                 return giveJson(result);
                             }
@@ -163,7 +163,7 @@ namespace UserMaster
                                 Dictionary<String, String> result = new Dictionary<string, string>();
                                 result.Add("success", "0");
                                 result.Add("data", "Email does not match with this phone number");
-                                result.Add("HashKey", Convert.ToString(pHashKey));
+                                result.Add("HashKey", "");
                                 result.Add("EventFlag", Convert.ToString("0"));
                                 return giveJson(result);
                             }
@@ -173,7 +173,7 @@ namespace UserMaster
                                 Dictionary<String, String> result = new Dictionary<string, string>();
                                 result.Add("success", "0");
                                 result.Add("data", "Email is already exists");
-                                result.Add("HashKey", Convert.ToString(pHashKey));
+                                result.Add("HashKey", "");
                                 result.Add("EventFlag", Convert.ToString("0"));
                                 return giveJson(result);
                             }
@@ -228,7 +228,7 @@ namespace UserMaster
                         }
                         OcResult.Add("success", "1");
                         OcResult.Add("data", Convert.ToString(pUserId));
-                        OcResult.Add("HashKey", Convert.ToString(pHashKey));
+                        OcResult.Add("HashKey", "");
                         OcResult.Add("EventFlag", Convert.ToString(EventFlag));
                         return giveJson(OcResult);
                     }
@@ -1155,7 +1155,7 @@ namespace UserMaster
                     {
                         string[] splitDateTimeg = aTime.Split(',');
                         string vWeddingDate = Convert.ToString(splitDateTimeg[0]);
-                        aTime = Convert.ToString(splitDateTimeg[1]);
+                        aTime = splitDateTimeg.Length > 1 ? Convert.ToString(splitDateTimeg[1]) : string.Empty;
                         string strDayMonth = "";
                         if (vWeddingDate != "")
                         {
