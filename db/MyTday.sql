@@ -99,7 +99,7 @@ GO
 CREATE PROCEDURE spGetUserAllType @UserId BIGINT AS
 SELECT DISTINCT Guest_Type FROM UserEvent WHERE User_Id = @UserId AND Non_User = 1;
 GO
-CREATE PROCEDURE spCheckEmailWithNumberAndDialCode @MobileNo NVARCHAR(50), @DialingCode NVARCHAR(50), @Email NVARCHAR(50) AS
+CREATE PROCEDURE spCheckEmailWithNumberAndDialCode @MobileNo NVARCHAR(50), @DialingCode NVARCHAR(50), @Email NVARCHAR(100) AS
 SELECT Id, PhoneNo, FirstName, LastName, Adult_Status, Email, CreatedBy FROM NonUser
 WHERE PhoneNo = @MobileNo AND Dialing_Code = @DialingCode AND Is_Deleted = 0;
 GO
@@ -288,7 +288,7 @@ GO
 CREATE PROCEDURE spGetNotificationMaster AS
 SELECT Id, Notification_Type FROM NotificationType ORDER BY Id;
 GO
-CREATE PROCEDURE spUpdateUserEmail @UserId BIGINT, @Email NVARCHAR(50) AS
+CREATE PROCEDURE spUpdateUserEmail @UserId BIGINT, @Email NVARCHAR(100) AS
 UPDATE UserMaster SET UserEmail = @Email WHERE Id = @UserId;
 GO
 CREATE PROCEDURE spStoreUserPassword @UserId BIGINT, @UserPassword NVARCHAR(50) AS
@@ -297,7 +297,7 @@ GO
 CREATE PROCEDURE spCheckUserStPwd @UserId BIGINT AS
 SELECT Id FROM UserMaster WHERE Id = @UserId AND UserPassword <> '';
 GO
-CREATE PROCEDURE spCheckEmailexits @UserEmail NVARCHAR(50) AS
+CREATE PROCEDURE spCheckEmailexits @UserEmail NVARCHAR(100) AS
 SELECT Id FROM UserMaster WHERE UserEmail = @UserEmail AND @UserEmail <> '';
 GO
 CREATE PROCEDURE spCheckUserPassword @UserId BIGINT, @Password NVARCHAR(50) AS

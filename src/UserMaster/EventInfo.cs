@@ -53,10 +53,7 @@ namespace UserMaster
                 int lWedId = ocUADB.GetEventInfoId(vEventName, vEventDate.Date, vEventBudget, vOccName, vEventTypeId);
                 if (lWedId == 0)
                 {
-                    if (ocUADB.ErrorFlag)
-                    {
-                        throw new Exception(ocUADB.ErrorLog);
-                    }
+                    throw new Exception(ocUADB.ErrorLog);
                 }
 
                 DataTable ldtCheckUser = ocUADB.CheckUserEventRole(lWedId, vCreatedBy);
@@ -196,10 +193,7 @@ namespace UserMaster
                 int lWedId = ocUADB.GetEventInfoId(vEventName, vEventDate.Date, vEventBudget, vOccName, vEventTypeId);
                 if (lWedId == 0)
                 {
-                    if (ocUADB.ErrorFlag)
-                    {
-                        throw new Exception(ocUADB.ErrorLog);
-                    }
+                    throw new Exception(ocUADB.ErrorLog);
                 }
 
                 DataTable ldtCheckUser = ocUADB.CheckUserEventRole(lWedId, vCreatedBy);

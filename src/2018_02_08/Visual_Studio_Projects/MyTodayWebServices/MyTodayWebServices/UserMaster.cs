@@ -294,7 +294,7 @@ namespace UserMaster
                         DateTime changeTime = System.DateTime.Now;
 
                         bool chStatus = ocUser.DeleteNonUser(i, vCreatedBy, changeTime);
-                        if (chStatus)
+                        if (!chStatus)
                         {
                             if (ocUser.ErrorFlag)
                             {
@@ -391,14 +391,14 @@ namespace UserMaster
                 String subject = "MyTday OTP";
                 string body = vBody;
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
-                MailMessage msg = new MailMessage();
+                using MailMessage msg = new MailMessage();
                 msg.From = new MailAddress("system@mytday.example", "MyTday");
                 msg.To.Add(new MailAddress(vto));
                 msg.ReplyTo = new MailAddress("system@mytday.example");
                 msg.IsBodyHtml = true;
                 msg.Body = body;
                 msg.Subject = subject;
-                SmtpClient smtp = new SmtpClient("smtp.mytday.example", 587);
+                using SmtpClient smtp = new SmtpClient("smtp.mytday.example", 587);
                 smtp.EnableSsl = true;
                 smtp.UseDefaultCredentials = true;
                 smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
@@ -425,6 +425,8 @@ namespace UserMaster
         private void WriteMailLog(String vMailLog)
         {
             String PrePath = @"C:\Error_Log";
+            if (!Directory.Exists(PrePath))
+                Directory.CreateDirectory(PrePath);
             String FilePath = PrePath + @"\WeddingEmailLog.txt";
 
             if (File.Exists(FilePath))
@@ -1342,7 +1344,7 @@ namespace UserMaster
                 DataTable dt = ocEvent.GetEventInfo(vEventId);
                 if(dt == null)
                 {
-                    throw new Exception(ocUser.ErrorLog);
+                    throw new Exception(ocEvent.ErrorLog);
                 }
 
                 int rCount = dt.Rows.Count;

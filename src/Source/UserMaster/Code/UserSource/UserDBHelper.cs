@@ -268,7 +268,7 @@ namespace UserMaster
                 laSqlParam[0].Value = vMobileNumber;
                 laSqlParam[1] = new SqlParameter("@DialingCode", SqlDbType.NVarChar, 50);
                 laSqlParam[1].Value = vDialingcode;
-                laSqlParam[2] = new SqlParameter("@Email", SqlDbType.NVarChar, 50);
+                laSqlParam[2] = new SqlParameter("@Email", SqlDbType.NVarChar, 100);
                 laSqlParam[2].Value = vEmail;
                 curconn = ocSql.OpenDatabaseConnection();
                 SqlDataReader dr = ocSql.ExecuteReader(curconn, CommandType.StoredProcedure, lcQuerystring, laSqlParam);
@@ -1860,7 +1860,7 @@ namespace UserMaster
                 SqlParameter[] laSqlParam = new SqlParameter[2];
                 laSqlParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
                 laSqlParam[0].Value = vUserId;
-                laSqlParam[1] = new SqlParameter("@Email", SqlDbType.NVarChar, 50);
+                laSqlParam[1] = new SqlParameter("@Email", SqlDbType.NVarChar, 100);
                 laSqlParam[1].Value = vEmail;
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lcQuerystring, laSqlParam);
                 return true;
@@ -1937,7 +1937,7 @@ namespace UserMaster
                 dtCustomers.Columns.Add("UserId");
                 string lcQuerystring = "spCheckEmailexits";
                 SqlParameter[] laSqlParam = new SqlParameter[1];
-                laSqlParam[0] = new SqlParameter("@UserEmail", SqlDbType.NVarChar, 50);
+                laSqlParam[0] = new SqlParameter("@UserEmail", SqlDbType.NVarChar, 100);
                 laSqlParam[0].Value = vEmail;
                 curconn = ocSql.OpenDatabaseConnection();
                 SqlDataReader dr = ocSql.ExecuteReader(curconn, CommandType.StoredProcedure, lcQuerystring, laSqlParam);
@@ -2003,7 +2003,7 @@ namespace UserMaster
                 ClearErrors();
                 string lcQuerystring = "spCheckEmailexits";
                 SqlParameter[] laSqlParam = new SqlParameter[1];
-                laSqlParam[0] = new SqlParameter("@UserEmail", SqlDbType.NVarChar, 50);
+                laSqlParam[0] = new SqlParameter("@UserEmail", SqlDbType.NVarChar, 100);
                 laSqlParam[0].Value = vUserEmail;
                 curconn = ocSql.OpenDatabaseConnection();
                 SqlDataReader dr = ocSql.ExecuteReader(curconn, CommandType.StoredProcedure, lcQuerystring, laSqlParam);
