@@ -174,7 +174,7 @@ namespace UserMaster
                 cErrorLog = "StoreWeddingInfo :" + lx.Message;
                 Dictionary<string, string> dict = new Dictionary<string, string>();
                 dict.Add("Success", "0");
-                dict.Add("data", Convert.ToString(cErrorLog));
+                dict.Add("data", cErrorLog);
                 return giveJson(dict);
             }
         }

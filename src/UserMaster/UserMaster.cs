@@ -144,7 +144,7 @@ namespace UserMaster
                                 result.Add("success", "0");
                                 result.Add("data", "Email is already exists");
                                 result.Add("HashKey", "");
-                                result.Add("EventFlag", Convert.ToString("0"));
+                                result.Add("EventFlag", "0");
                                 return giveJson(result);
                             }
                         }
@@ -164,7 +164,7 @@ namespace UserMaster
                                 result.Add("success", "0");
                                 result.Add("data", "Email does not match with this phone number");
                                 result.Add("HashKey", "");
-                                result.Add("EventFlag", Convert.ToString("0"));
+                                result.Add("EventFlag", "0");
                                 return giveJson(result);
                             }
 
@@ -174,7 +174,7 @@ namespace UserMaster
                                 result.Add("success", "0");
                                 result.Add("data", "Email is already exists");
                                 result.Add("HashKey", "");
-                                result.Add("EventFlag", Convert.ToString("0"));
+                                result.Add("EventFlag", "0");
                                 return giveJson(result);
                             }
                         }
@@ -203,7 +203,7 @@ namespace UserMaster
 
                         if (dtgetUserOTP.Rows.Count == 0)
                         {
-                            bool bUserStore = ocUser.StoreUserOTP(Convert.ToInt32(pUserId), pHash);
+                            bool bUserStore = ocUser.StoreUserOTP(pUserId, pHash);
                             if (!bUserStore)
                             {
                                 throw new Exception(ocUser.ErrorLog);
@@ -304,7 +304,7 @@ namespace UserMaster
 
                         OcResult.Add("success", "1");
                         OcResult.Add("data", Convert.ToString(pUserId));
-                        OcResult.Add("HashKey", Convert.ToString(pHashKey));
+                        OcResult.Add("HashKey", pHashKey);
                         OcResult.Add("EventFlag", Convert.ToString(EventFlag));
                     }
                 }
@@ -331,8 +331,8 @@ namespace UserMaster
                             Dictionary<String, String> result = new Dictionary<string, string>();
                             result.Add("success", "0");
                             result.Add("data", "Email is already exists");
-                            result.Add("HashKey", Convert.ToString(pHashKey));
-                            result.Add("EventFlag", Convert.ToString("0"));
+                            result.Add("HashKey", pHashKey);
+                            result.Add("EventFlag", "0");
                             return giveJson(result);
                         }
                     }
@@ -362,7 +362,7 @@ namespace UserMaster
 
                     OcResult.Add("success", "1");
                     OcResult.Add("data", Convert.ToString(pUserId));
-                    OcResult.Add("HashKey", Convert.ToString(pHashKey));
+                    OcResult.Add("HashKey", pHashKey);
                     OcResult.Add("EventFlag", Convert.ToString(EventFlag));
                 }
 
@@ -389,14 +389,13 @@ namespace UserMaster
             try
             {
                 String subject = "MyTday OTP";
-                string body = vBody;
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
                 using MailMessage msg = new MailMessage();
                 msg.From = new MailAddress("system@mytday.example", "MyTday");
                 msg.To.Add(new MailAddress(vto));
                 msg.ReplyTo = new MailAddress("system@mytday.example");
                 msg.IsBodyHtml = true;
-                msg.Body = body;
+                msg.Body = vBody;
                 msg.Subject = subject;
                 using SmtpClient smtp = new SmtpClient("smtp.mytday.example", 587);
                 smtp.EnableSsl = true;
@@ -965,14 +964,14 @@ namespace UserMaster
                 {
                     result.Add("Success", "1");
                     result.Add("UserId", Convert.ToString(vUserId));
-                    result.Add("Email", Convert.ToString(email));
+                    result.Add("Email", email);
                     result.Add("Data", "");
                 }
                 else
                 {
                     result.Add("Success", "0");
                     result.Add("UserId", Convert.ToString(vUserId));
-                    result.Add("Email", Convert.ToString(email));
+                    result.Add("Email", email);
                     result.Add("Data", "Email is not Found");
                 }
 
@@ -1017,7 +1016,7 @@ namespace UserMaster
 
                 Dictionary<string, string> result = new Dictionary<string, string>();
                 result.Add("UserId", Convert.ToString(vUserId));
-                result.Add("HashKey", Convert.ToString(vHashKey));
+                result.Add("HashKey", vHashKey);
                 result.Add("RoleId", Convert.ToString(vRoleId));
                 return giveJson(result);
             }
@@ -1156,8 +1155,8 @@ namespace UserMaster
                     else
                     {
                         string[] splitDateTimeg = aTime.Split(',');
-                        string vWeddingDate = Convert.ToString(splitDateTimeg[0]);
-                        aTime = splitDateTimeg.Length > 1 ? Convert.ToString(splitDateTimeg[1]) : string.Empty;
+                        string vWeddingDate = splitDateTimeg[0];
+                        aTime = splitDateTimeg.Length > 1 ? splitDateTimeg[1] : string.Empty;
                         string strDayMonth = "";
                         if (vWeddingDate != "")
                         {
@@ -1213,7 +1212,7 @@ namespace UserMaster
                     subresult.Add("CurrencySymbol", CurrSymbol);
                     subresult.Add("CountryCode", CurrCode);
 
-                    subresult.Add("ImageURL", Convert.ToString(EventImageUrl));
+                    subresult.Add("ImageURL", EventImageUrl);
                     subresult.Add("Role", Convert.ToString(UserRole));
                     result.Add(subresult);
                 }
@@ -1480,7 +1479,7 @@ namespace UserMaster
                     }
 
                     XmlElement imgele = xmlDoc.CreateElement("ImageURL");
-                    imgele.InnerText = Convert.ToString(EventImageUrl);
+                    imgele.InnerText = EventImageUrl;
                     parentElt.AppendChild(imgele);
 
                     XmlElement roleele = xmlDoc.CreateElement("Role");
@@ -1565,7 +1564,7 @@ namespace UserMaster
                         result.Add("success", "0");
                         result.Add("Data", "Password is not valid");
                         result.Add("UserId", Convert.ToString(vUserId));
-                        result.Add("HashKey", Convert.ToString(vHashKey));
+                        result.Add("HashKey", vHashKey);
                         result.Add("RoleId", Convert.ToString(vRoleId));
                     }
                     else
@@ -1573,7 +1572,7 @@ namespace UserMaster
                         result.Add("success", "1");
                         result.Add("Data", "");
                         result.Add("UserId", Convert.ToString(vUserId));
-                        result.Add("HashKey", Convert.ToString(vHashKey));
+                        result.Add("HashKey", vHashKey);
                         result.Add("RoleId", Convert.ToString(vRoleId));
                     }
                 }
@@ -1582,7 +1581,7 @@ namespace UserMaster
                     result.Add("success", "0");
                     result.Add("Data", "Email does not exist. Please sign up");
                     result.Add("UserId", Convert.ToString(0));
-                    result.Add("HashKey", Convert.ToString(""));
+                    result.Add("HashKey", "");
                     result.Add("RoleId", Convert.ToString(0));
                 }
                 return  giveJson(result);
@@ -1782,7 +1781,7 @@ namespace UserMaster
                     }
 
                     XmlElement imgele = xmlDoc.CreateElement("ImageURL");
-                    imgele.InnerText = Convert.ToString(EventImageUrl);
+                    imgele.InnerText = EventImageUrl;
                     parentElt.AppendChild(imgele);
 
                     XmlElement roleele = xmlDoc.CreateElement("Role");
@@ -1882,7 +1881,7 @@ namespace UserMaster
                     }
 
                     XmlElement imgele = xmlDoc.CreateElement("ImageURL");
-                    imgele.InnerText = Convert.ToString(EventImageUrl);
+                    imgele.InnerText = EventImageUrl;
                     parentElt.AppendChild(imgele);
 
                     XmlElement roleele = xmlDoc.CreateElement("Role");
@@ -2044,7 +2043,7 @@ namespace UserMaster
                 result.Add("success", "1");
                 result.Add("Data", "");
                 result.Add("UserId", Convert.ToString(vUserId));
-                result.Add("HashKey", Convert.ToString(vHashKey));
+                result.Add("HashKey", vHashKey);
                 result.Add("RoleId", Convert.ToString(vRoleId));
                 return giveJson(result);
             }
@@ -2057,7 +2056,7 @@ namespace UserMaster
                 result.Add("success", "0");
                 result.Add("Data", cErrorLog);
                 result.Add("UserId", Convert.ToString(0));
-                result.Add("HashKey", Convert.ToString(""));
+                result.Add("HashKey", "");
                 result.Add("RoleId", Convert.ToString(0));
 
                 return giveJson(result);
