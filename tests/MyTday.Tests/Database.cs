@@ -42,7 +42,7 @@ namespace MyTday.Tests
 
     /// <summary>What the tests share: sign-up, events, and plain reads of the database.</summary>
     [Collection("Database")]
-    public abstract class JobTest
+    public abstract class DatabaseTest
     {
         public const string MailLog = "/var/log/mytday-mail.log";
         private static int cNextPhone;

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace MyTday.Tests
 {
-    public class ServiceTests : JobTest
+    public class ServiceTests : DatabaseTest
     {
         private static string Post(HttpClient vClient, string vMethod, Dictionary<string, string> vForm)
         {
@@ -23,7 +23,7 @@ namespace MyTday.Tests
         }
 
         [Fact]
-        public void TheJobsAnswerOverHttp()
+        public void TheServiceAnswersOverHttp()
         {
             TcpListener lFree = new TcpListener(IPAddress.Loopback, 0);
             lFree.Start();

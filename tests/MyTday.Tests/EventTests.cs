@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MyTday.Tests
 {
-    public class EventJobTests : JobTest
+    public class EventTests : DatabaseTest
     {
         [Fact]
         public void CreateAnEvent()

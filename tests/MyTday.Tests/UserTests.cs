@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MyTday.Tests
 {
-    public class UserJobTests : JobTest
+    public class UserTests : DatabaseTest
     {
         [Fact]
         public void SignUpWithANewNumber()
